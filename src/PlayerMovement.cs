@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Evvezo.Utils;
-using DG.Tweening;
-using Firebase.Analytics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

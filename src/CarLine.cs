@@ -1,0 +1,6 @@
+public enum CarLine
+{
+    Left,
+    Mid,
+    Right
+}

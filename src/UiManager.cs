@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UiManager : MonoBehaviour
+{
+    // "play" or "gameover".
+    public string gameState;
+}

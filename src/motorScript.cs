@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class motorScript : MonoBehaviour
+{
+    public void disableObject()
+    {
+        gameObject.SetActive(false);
+    }
+}
