@@ -247,8 +247,7 @@ public class MusicalGenerate : MonoBehaviour
         txtLines = TextAssetToList(songSelect.songs[songSelect.order[PlayerPrefs.GetInt("activelvl")]].txtFile);
         foreach (var item in txtLines)
         {
-            // Each line must parse as a number; an empty trailing line after the final newline
-            // throws here.
+            // Each line must parse as a number; empty lines are left out by TextAssetToList.
             keys.Add((float) System.Convert.ToDouble(item, CultureInfo.InvariantCulture));
         }
 
@@ -271,7 +270,7 @@ public class MusicalGenerate : MonoBehaviour
         var lines = new List<string>();
         var splitter = new[] {'\n'};
 
-        var arrstr = ta.text.Split(splitter);
+        var arrstr = ta.text.Split(splitter, System.StringSplitOptions.RemoveEmptyEntries);
         foreach (var item in arrstr)
         {
             lines.Add(item);

@@ -99,6 +99,7 @@ public class PlayerMovement : MonoBehaviour
     {
         // Set here, overriding any value from the Inspector.
         PlayerStraightSpeed = 1.5f; 
+        animator = GetComponent<Animator>();
         // Cached once at start; movers spawned later are not paused or resumed by GameOver and
         // Continue.
         allMoverObjects = FindObjectsOfType<moverOBJ>();

@@ -75,6 +75,7 @@ public class PlayerMovement_Tap : MonoBehaviour
     void Start()
     {
         anim = GetComponent<Animator>();
+        animator = anim;
         anim.speed = speed;
         holeAnim.speed = holeSpeed;
         PlayerStraightSpeed = 1.5f;
@@ -138,11 +139,9 @@ public class PlayerMovement_Tap : MonoBehaviour
         if (other.name == "Coin")
         {
             other.GetComponent<Animator>().SetTrigger("collect");
+            PlayerPrefs.SetInt("coin", PlayerPrefs.GetInt("coin") + 1);
+            coinTxt.text = "" + PlayerPrefs.GetInt("coin");
         }
-
-        // This runs for every trigger, not only for coins, and adds to the lasting "coin" total.
-        PlayerPrefs.SetInt("coin", PlayerPrefs.GetInt("coin") + 1);
-        coinTxt.text = "" + PlayerPrefs.GetInt("coin");
     }
 
     public void Countinue()
@@ -177,10 +176,13 @@ public class PlayerMovement_Tap : MonoBehaviour
             mover.enabled = true;
         }
 
-        // Music resumes here regardless of the sound setting.
-        for (int i = 0; i <= MusicalGenerate.currentTrack; i++)
+        // Music resumes only when sound is on (0).
+        if (PlayerPrefs.GetInt("sound") == 0)
         {
-            musicSource.GetComponents<AudioSource>()[i].Play();
+            for (int i = 0; i <= MusicalGenerate.currentTrack; i++)
+            {
+                musicSource.GetComponents<AudioSource>()[i].Play();
+            }
         }
 
         DiePar.SetActive(false);

@@ -22,7 +22,7 @@ public class SettingManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the sound icon is refreshed here; the vibrate icon keeps whatever it showed before.
+    /// Both icons are refreshed from the stored values.
     /// </summary>
     private void OnEnable()
     {
@@ -33,6 +33,15 @@ public class SettingManager : MonoBehaviour
         else
         {
             SoundMage.sprite = soundOff;
+        }
+
+        if (PlayerPrefs.GetInt("vibrate", 0) == 0)
+        {
+            vibrateImage.sprite = vibrateOn;
+        }
+        else
+        {
+            vibrateImage.sprite = vibrateOff;
         }
     }
 
