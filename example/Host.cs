@@ -148,6 +148,7 @@ public static class Host
 
         // The hole, its animator and the coin that flies from it.
         var hole = Make<Hole>("Hole");
+        hole.transform.localScale = new Vector3(0.4f, 1, 0.4f);
         hole.gameObject.AddComponent<Collider>();
         var holeAnim = hole.gameObject.AddComponent<Animator>();
         holeAnim.Play("HoleIdle");
