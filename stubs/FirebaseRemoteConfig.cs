@@ -16,7 +16,6 @@ namespace Firebase.RemoteConfig
 
         public static void SetDefaults(IDictionary<string, object> values)
         {
-            defaults.Clear();
             foreach (var pair in values)
             {
                 defaults[pair.Key] = pair.Value;
