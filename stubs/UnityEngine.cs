@@ -17,7 +17,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space
     }
 
@@ -95,9 +94,10 @@ namespace UnityEngine
     {
         public static bool mouseButtonDown;
         public static Vector3 mousePosition;
-        public static KeyCode keyDown;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseButtonDown;
-        public static bool GetKeyDown(KeyCode key) => key == keyDown;
+
+        // The host has no keyboard.
+        public static bool GetKeyDown(KeyCode key) => false;
     }
 
     public static class Screen
@@ -122,15 +122,17 @@ namespace UnityEngine
     {
         internal static readonly HashSet<(int, int)> ignored = new();
 
+        static (int, int) Pair(int layer1, int layer2) => (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
         {
             if (ignore)
-                ignored.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignored.Add(Pair(layer1, layer2));
             else
-                ignored.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignored.Remove(Pair(layer1, layer2));
         }
 
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored.Contains(Pair(layer1, layer2));
     }
 
     public class Object
@@ -582,7 +584,6 @@ namespace UnityEngine
             }
 
             Input.mouseButtonDown = false;
-            Input.keyDown = KeyCode.None;
         }
     }
 }

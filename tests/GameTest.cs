@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Evvezo.Utils;
@@ -17,7 +18,7 @@ public abstract class GameTest
         Events.Clear();
     }
 
-    protected static System.Collections.Generic.List<(string name, System.Collections.Generic.Dictionary<string, object> parameters)> Events =>
+    protected static List<(string name, Dictionary<string, object> parameters)> Events =>
         SingletonMono<AnalyticService>.instance.events;
 
     protected static void Run(params string[] commands)
