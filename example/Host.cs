@@ -290,9 +290,9 @@ public static class Host
                     Named(1).SendMessage(words[2]);
                     break;
                 case "hit":
-                    var other = Named(2);
-                    if (!Physics.GetIgnoreLayerCollision(Named(1).layer, other.layer))
-                        Named(1).SendMessage("OnCollisionEnter", new Collision(other), SendMessageOptions.DontRequireReceiver);
+                    var (hit, other) = (Named(1), Named(2));
+                    if (!Physics.GetIgnoreLayerCollision(hit.layer, other.layer))
+                        hit.SendMessage("OnCollisionEnter", new Collision(other), SendMessageOptions.DontRequireReceiver);
                     break;
                 case "enter":
                 case "exit":
@@ -300,8 +300,8 @@ public static class Host
                     Named(1).SendMessage(words[0] == "enter" ? "OnTriggerEnter" : "OnTriggerExit", collider, SendMessageOptions.DontRequireReceiver);
                     break;
                 case "move":
-                    var position = Named(1).transform.position;
-                    Named(1).transform.position = new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), position.y, position.z);
+                    var moved = Named(1).transform;
+                    moved.position = new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), moved.position.y, moved.position.z);
                     break;
                 case "pref":
                     if (int.TryParse(words[2], out var number))

@@ -539,16 +539,21 @@ namespace UnityEngine
         /// and layer collisions as new.</summary>
         public static void Reset()
         {
-            foreach (var g in objects.ToList())
-            {
-                g.Remove();
-            }
-
+            DropScene();
             invokes.Clear();
             PlayerPrefs.DeleteAll();
             Physics.ignored.Clear();
             Time.timeScale = 1;
             Time.time = Time.realtimeSinceStartup = 0;
+        }
+
+        /// <summary>Removes every object, each root with its children once.</summary>
+        internal static void DropScene()
+        {
+            foreach (var g in objects.Where(g => g.transform.parent == null).ToList())
+            {
+                g.Remove();
+            }
         }
 
         /// <summary>One frame of the given length: Start where due, Update, due invokes (on scaled time), audio time.</summary>
@@ -637,11 +642,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
-            foreach (var g in PlayerLoop.objects.ToList())
-            {
-                g.Remove();
-            }
-
+            PlayerLoop.DropScene();
             active = new Scene {name = sceneName, buildIndex = scenesInBuild.IndexOf(sceneName)};
             loading = true;
             try
