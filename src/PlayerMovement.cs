@@ -439,8 +439,8 @@ public class PlayerMovement : MonoBehaviour
             };
             SingletonMono<AnalyticService>.instance.LogEvent("videoads_show", parameters, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
             gameOverAnimator.enabled = false;
-            // Continue runs only after the ad finishes; on failure the game-over animator stays
-            // off.
+            // Continue runs only after the ad finishes; on failure the game-over animator comes
+            // back on.
             AdHelper.Instance.ShowRewardVideo(RewardType.Ruby, () =>
             {
                 Debug.Log("watched!");
@@ -453,6 +453,7 @@ public class PlayerMovement : MonoBehaviour
             }, () =>
             {
                 Debug.Log("failed!");
+                gameOverAnimator.enabled = true;
             });
         }
     }

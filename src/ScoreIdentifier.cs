@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -68,7 +69,7 @@ public class ScoreIdentifier : MonoBehaviour
         // Remote values replace the serialized defaults; an empty or non-numeric value throws
         // here.
         frenzy_combo_count =Int32.Parse(Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("frenzy_combo_count").StringValue);
-        frenzy_time = Single.Parse(Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("frenzy_time").StringValue);
+        frenzy_time = Single.Parse(Firebase.RemoteConfig.FirebaseRemoteConfig.GetValue("frenzy_time").StringValue, CultureInfo.InvariantCulture);
         print(frenzy_combo_count);
         print(frenzy_time);
 
@@ -87,7 +88,7 @@ public class ScoreIdentifier : MonoBehaviour
         starPercentages = new float[stringSplit.Length];
         for (int i = 0; i < stringSplit.Length; i++)
         {
-            starPercentages[i] = Single.Parse(stringSplit[i]);
+            starPercentages[i] = Single.Parse(stringSplit[i], CultureInfo.InvariantCulture);
             print(starPercentages[i]);
         }
         #endregion

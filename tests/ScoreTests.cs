@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -49,7 +50,11 @@ public class ScoreTests : GameTest
     [Fact]
     public void StarsFollowTheShareOfBeatsEaten()
     {
+        // A phone whose locale writes decimals with a comma reads the thresholds the same.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Run("wait 0.02");
+        CultureInfo.CurrentCulture = culture;
         // 12 beats; thresholds 0.3, 0.6 and 0.9 are passed at 4, 8 and 11 cars. A motorbike does not count.
         Eat(3);
         Run("enter Hole Motor");
