@@ -48,7 +48,7 @@ public class PlayerMovement : MonoBehaviour
     public Transform holeTrans;
     public Transform plTrans;
 
-    private float yRotRot;
+    private float yRotation;
 
     public GameObject DiePar;
     bool onced;
@@ -123,7 +123,7 @@ public class PlayerMovement : MonoBehaviour
             mySquareManager.spawnSquare();
             forOnce = false;
         }
-        // Both sides are rounded to one decimal, so a gap under about 0.05 leaves yRotRot
+        // Both sides are rounded to one decimal, so a gap under about 0.05 leaves yRotation
         // unchanged for that frame.
         if (System.Math.Round(holeTrans.position.x,1) <System.Math.Round( plTrans.localPosition.x,1))
         {
@@ -131,20 +131,20 @@ public class PlayerMovement : MonoBehaviour
             leftSquare = 0.1f;
             // Turns 5 degrees per frame and stops once the value is no longer above -20, so the
             // lean stays within -20 to 20.
-            if (yRotRot > -20)
+            if (yRotation > -20)
             {
-                yRotRot -= 5;
-                plTrans.rotation = Quaternion.Euler(0,yRotRot,0);
+                yRotation -= 5;
+                plTrans.rotation = Quaternion.Euler(0,yRotation,0);
             }
         }
         if (System.Math.Round(holeTrans.position.x,1) >System.Math.Round( plTrans.localPosition.x,1))
         {
             leftSquare = 0;
             rightSquare = 0.1f;
-          if (yRotRot <20)
+          if (yRotation <20)
           {
-              yRotRot += 5;
-              plTrans.rotation = Quaternion.Euler(0,yRotRot,0);
+              yRotation += 5;
+              plTrans.rotation = Quaternion.Euler(0,yRotation,0);
           }
         }
     }
@@ -156,17 +156,17 @@ public class PlayerMovement : MonoBehaviour
             mySquareManager.cancellAll();
             forOnce = true;
         }
-        // Eases yRotRot back toward about -0.5 in 2.5-degree steps; a value inside one step of it
+        // Eases yRotation back toward about -0.5 in 2.5-degree steps; a value inside one step of it
         // can swing back and forth.
-        if (yRotRot >-0.5f)
+        if (yRotation >-0.5f)
         {
-            yRotRot -= 2.5f;
-            plTrans.rotation = Quaternion.Euler(0,yRotRot,0);
+            yRotation -= 2.5f;
+            plTrans.rotation = Quaternion.Euler(0,yRotation,0);
         }
-        if (yRotRot <-0.5f)
+        if (yRotation <-0.5f)
         {
-            yRotRot += 2.5f;
-            plTrans.rotation = Quaternion.Euler(0,yRotRot,0);
+            yRotation += 2.5f;
+            plTrans.rotation = Quaternion.Euler(0,yRotation,0);
         }
         
     }
@@ -200,8 +200,8 @@ public class PlayerMovement : MonoBehaviour
         // ignored then.
         if (!NoCollision)
         {
-            // Tag and name are stored before the tag check so AFTERoVER can report what ended the
-            // run.
+            // Tag and name are stored before the tag check so AfterGameOver can report what ended
+            // the run.
             fail_challenge = other.gameObject.tag;
             fail_obstacle = other.gameObject.name;
             
@@ -259,7 +259,7 @@ public class PlayerMovement : MonoBehaviour
 
     }
 
-    void caneclActDis()
+    void cancelActDis()
     {
         CancelInvoke("actDis");
         // Forces the mesh back on so the blinking cannot end with the car hidden.
@@ -276,7 +276,7 @@ public class PlayerMovement : MonoBehaviour
         ui.gameState = "play";
         // Blinks from 0 to 1.5 s, which falls inside the 1.7 s collision grace.
         InvokeRepeating("actDis",0,0.075f);
-        Invoke("caneclActDis", 1.5f);
+        Invoke("cancelActDis", 1.5f);
         // Time scale matches the chosen difficulty; an unknown value leaves it at 0, so the game
         // stays frozen.
         if (PlayerPrefs.GetString("activedifficulty", "normal") == "normal")
@@ -325,14 +325,14 @@ public class PlayerMovement : MonoBehaviour
         Logic.lost = false;
         NoCollision = true;
         // After 0.1 s the die detector is turned off and layers 12 against 9 and 13 stop
-        // colliding; disableDetecting turns them back on at 1.7 s.
+        // colliding; enableDetecting turns them back on at 1.7 s.
         Invoke("disableDieDetect",0.1f);
-        Invoke("disableDetecting", 1.7f);
+        Invoke("enableDetecting", 1.7f);
         gameOverAnimator.enabled = true;
     }
 
 
-    void disableDetecting ()
+    void enableDetecting ()
     {
         NoCollision = false;
         Physics.IgnoreLayerCollision(12, 9, false);
@@ -344,7 +344,7 @@ public class PlayerMovement : MonoBehaviour
         Physics.IgnoreLayerCollision(12, 9, true);
         Physics.IgnoreLayerCollision(12, 13, true);
     }
-    void AFTERoVER()
+    void AfterGameOver()
     {
         gameOverPannel.SetActive(true);
         PlayerPrefs.SetInt("score", int.Parse(scoreTxt.text));
@@ -353,7 +353,7 @@ public class PlayerMovement : MonoBehaviour
             PlayerPrefs.SetInt("best", PlayerPrefs.GetInt("score"));
         }
 
-        scoreInt.text = "" + scoreTxt.text;
+        scoreInt.text = scoreTxt.text;
         highScoreInt.text = "" + PlayerPrefs.GetInt("best");
         HighScore.SetActive(true);
         // Progress is a whole percent, e.g. a normalizedValue of 0.437 becomes 44.
@@ -410,7 +410,7 @@ public class PlayerMovement : MonoBehaviour
             DiePar.SetActive(true);
 
             Logic.lost = true;
-            AFTERoVER();
+            AfterGameOver();
         }
     }
 

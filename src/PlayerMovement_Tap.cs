@@ -44,7 +44,7 @@ public class PlayerMovement_Tap : MonoBehaviour
     public Transform holeTrans;
     public Transform plTrans;
 
-    private float yRotRot;
+    private float yRotation;
 
     public GameObject DiePar;
     bool onced;
@@ -232,7 +232,7 @@ public class PlayerMovement_Tap : MonoBehaviour
                 PlayerPrefs.SetInt("best", PlayerPrefs.GetInt("score"));
             }
 
-            scoreInt.text = "" + scoreTxt.text;
+            scoreInt.text = scoreTxt.text;
             highScoreInt.text = "" + PlayerPrefs.GetInt("best");
             HighScore.SetActive(true);
             Logic.lost = true;
