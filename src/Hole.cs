@@ -4,7 +4,7 @@ public class Hole : MonoBehaviour
 {
     public PlayerMovement playerMovement;
 
-    public void setDDDDie(string carName)
+    public void setDie(string carName)
     {
         print(carName);
     }

@@ -112,7 +112,7 @@ public class ScoreIdentifier : MonoBehaviour
             }
           
             
-            myHole.setDDDDie(other.name);
+            myHole.setDie(other.name);
             if (PlayerPrefs.GetInt("vibrate") ==0)
             {
                 Vibration.Vibrate(50);
@@ -162,7 +162,7 @@ public class ScoreIdentifier : MonoBehaviour
                     myHole.transform.localScale += new Vector3(1,0,1)*growAmount;
                 }
             }
-            myHole.setDDDDie(other.name);
+            myHole.setDie(other.name);
             if (PlayerPrefs.GetInt("vibrate") ==0)
             {
                 Vibration.Vibrate(50);
