@@ -28,7 +28,7 @@ public class MusicalGenerate : MonoBehaviour
     public GameObject[] allCars;
     public GameObject[] allHeavy;
     private int randTemp;
-    private int myR;
+    private int laneIndex;
     private float enemy_cars_scale_factor = 1f;
 
     private void Start()
@@ -100,7 +100,7 @@ public class MusicalGenerate : MonoBehaviour
     {
         allHeavy = new GameObject[10];
         var z = 0;
-        for (var i = 0; i < 10; i++)
+        for (var i = 0; i < allHeavy.Length; i++)
         {
             // Pool of 10 parked far off at (100,100,100), cycling through the prefabs; spawning
             // reactivates an inactive one.
@@ -136,7 +136,7 @@ public class MusicalGenerate : MonoBehaviour
 
 
         // If all 10 are active the spawn is dropped silently.
-        for (var i = 0; i < 10; i++)
+        for (var i = 0; i < allHeavy.Length; i++)
         {
             if (!allHeavy[i].activeSelf)
             {
@@ -177,7 +177,7 @@ public class MusicalGenerate : MonoBehaviour
     {
         allCars = new GameObject[20];
         var z = 0;
-        for (var i = 0; i < 20; i++)
+        for (var i = 0; i < allCars.Length; i++)
         {
             allCars[i] = Instantiate(cars[z], new Vector3(100f, 100f, 100f), cars[z].transform.rotation, carsParent);
             // Pooled cars take the remote scale factor; heavy vehicles do not.
@@ -194,13 +194,13 @@ public class MusicalGenerate : MonoBehaviour
     {
         var xcoord = 0f;
 
-        // Lanes rotate Mid, Right, Left, Mid… starting from Mid because myR begins at 0 and
+        // Lanes rotate Mid, Right, Left, Mid… starting from Mid because laneIndex begins at 0 and
         // increments first.
-        myR++;
-        if (myR > 2)
-            myR = 0;
+        laneIndex++;
+        if (laneIndex > 2)
+            laneIndex = 0;
         var myl = CarLine.Mid;
-        switch (myR)
+        switch (laneIndex)
         {
             case 0:
                 xcoord = -0.326f;
@@ -217,7 +217,7 @@ public class MusicalGenerate : MonoBehaviour
         }
 
         // With all 20 active this beat spawns no car.
-        for (var i = 0; i < 20; i++)
+        for (var i = 0; i < allCars.Length; i++)
         {
             if (!allCars[i].activeSelf)
             {
